@@ -194,15 +194,8 @@ namespace Brarario.Unity {
                     break;
             }
             // The generator type is added before the map's own config so it is present for every
-            // map type; the static map check below comes after it.
+            // map type.
             configs.Add(new IslandMapGeneratorConfig(mapConfig.GeneratorType));
-
-            // Selecting StaticMap (the field's default) always throws here, but only after the
-            // terrain, difficulty, tutorial, core and generator configs are added, so the
-            // exception aborts the whole call and none of those configs are returned.
-            if (mapConfig is StaticMapConfig) {
-                throw new NotSupportedException("Static map config is not supported here.");
-            }
 
             configs.Add(mapConfig.GetConfig());
 

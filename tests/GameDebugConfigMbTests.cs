@@ -81,8 +81,11 @@ namespace Brarario.Tests {
         }
 
         [Fact]
-        public void Static_map_default_is_not_supported() {
-            Assert.Throws<NotSupportedException>(() => new GameDebugConfigMb().GetNewGameConfigs());
+        public void Static_map_default_gives_its_generator_and_map_config() {
+            var configs = new GameDebugConfigMb().GetNewGameConfigs().ToArray();
+            int mapIndex = Array.FindIndex(configs, c => c is StaticIslandMapProviderConfig);
+            Assert.Equal(typeof(StaticIslandMapProvider), ((IslandMapGeneratorConfig)configs[mapIndex - 1]).GeneratorType);
+            Assert.IsType<BaseModConfig>(configs[mapIndex + 1]);
         }
 
         [Fact]
