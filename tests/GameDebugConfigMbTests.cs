@@ -82,8 +82,8 @@ namespace Brarario.Tests {
 
         [Fact]
         public void Static_map_default_gives_its_generator_and_map_config() {
-            var configs = new GameDebugConfigMb().GetNewGameConfigs().ToArray();
-            int mapIndex = Array.FindIndex(configs, c => c is StaticIslandMapProviderConfig);
+            var configs = new GameDebugConfigMb().GetNewGameConfigs();
+            int mapIndex = configs.TakeWhile(c => c is not StaticIslandMapProviderConfig).Count();
             Assert.Equal(typeof(StaticIslandMapProvider), ((IslandMapGeneratorConfig)configs[mapIndex - 1]).GeneratorType);
             Assert.IsType<BaseModConfig>(configs[mapIndex + 1]);
         }
