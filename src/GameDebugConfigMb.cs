@@ -350,7 +350,7 @@ namespace Brarario.Unity {
         public Type GeneratorType => typeof(SquareMapGenerator);
 
         public IConfig GetConfig() {
-            var config = new SquareMapGeneratorConfig {
+            return new SquareMapGeneratorConfig {
                 TerrainWidth = TerrainWidth,
                 TerrainHeight = TerrainHeight,
                 OceanSize = OceanSize,
@@ -360,7 +360,6 @@ namespace Brarario.Unity {
                 ForestProtoId = EnableForest&&
                     !string.IsNullOrEmpty(ForestProtoId) ? (Proto.ID?)new Proto.ID(ForestProtoId) : null,
             };
-            return config;
         }
     }
 
