@@ -237,15 +237,14 @@ namespace Brarario.Unity {
                 // call.
                 if (EnableDebugRenderer) {
                     DebugGameRenderer.SetEnabled(true);
-                    DebugRendererConfig rendererConfig = DebugRendererConfig;
-                    DebugGameRendererConfig.SaveVehiclePathFindingSuccesses = rendererConfig.VehiclePathFindingSuccesses;
-                    DebugGameRendererConfig.SaveVehiclePathFindingFailures = rendererConfig.VehiclePathFindingFailures;
-                    DebugGameRendererConfig.SaveVehicleIdleTooLong = rendererConfig.VehicleStuck;
-                    DebugGameRendererConfig.SaveVehicleGettingUnstuck = rendererConfig.VehicleGettingUnstuck;
-                    DebugGameRendererConfig.SaveVehicleReachabilityResults = rendererConfig.VehicleReachabilityResults;
-                    DebugGameRendererConfig.SaveVehicleHomeUnreachable = rendererConfig.VehicleHomeUnreachable;
-                    DebugGameRendererConfig.SaveVehicleFailToReachHome = rendererConfig.VehicleFailToReachHome;
-                    DebugGameRendererConfig.SaveClearancePathabilityProviderValidationErrors = rendererConfig.ClearancePathabilityProviderValidationErrors;
+                    DebugGameRendererConfig.SaveVehiclePathFindingSuccesses = DebugRendererConfig.VehiclePathFindingSuccesses;
+                    DebugGameRendererConfig.SaveVehiclePathFindingFailures = DebugRendererConfig.VehiclePathFindingFailures;
+                    DebugGameRendererConfig.SaveVehicleIdleTooLong = DebugRendererConfig.VehicleStuck;
+                    DebugGameRendererConfig.SaveVehicleGettingUnstuck = DebugRendererConfig.VehicleGettingUnstuck;
+                    DebugGameRendererConfig.SaveVehicleReachabilityResults = DebugRendererConfig.VehicleReachabilityResults;
+                    DebugGameRendererConfig.SaveVehicleHomeUnreachable = DebugRendererConfig.VehicleHomeUnreachable;
+                    DebugGameRendererConfig.SaveVehicleFailToReachHome = DebugRendererConfig.VehicleFailToReachHome;
+                    DebugGameRendererConfig.SaveClearancePathabilityProviderValidationErrors = DebugRendererConfig.ClearancePathabilityProviderValidationErrors;
                 }
             }
 
